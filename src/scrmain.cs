@@ -664,8 +664,8 @@ namespace Adaptive.WindowsUtilities
 			{
 				try
 				{
-					// A new watcher is built only when none exists; Stop Audit and OnError set it
-					// back to null so that the next start can rebuild it.
+					// A new watcher is built only when none exists; Stop Audit, OnError and a failed
+					// start set it back to null so that the next start can rebuild it.
 					if(watcher==null)
 					{
 						watcher=new FileSystemWatcher();
@@ -678,8 +678,8 @@ namespace Adaptive.WindowsUtilities
 						if(chkIncludeSubDir.Checked)
 							watcher.IncludeSubdirectories=true;
 					
-						// NotifyFilter starts from the library default rather than from zero, so
-						// these lines only add flags to what is already set.
+						// NotifyFilter starts from no flags, so only the checked changes are audited.
+						watcher.NotifyFilter=0;
 						if(chkAttribute.Checked)
 							watcher.NotifyFilter=watcher.NotifyFilter | System.IO.NotifyFilters.Attributes;
 						if(chkFileName.Checked)
@@ -716,6 +716,7 @@ namespace Adaptive.WindowsUtilities
 				}
 				catch(Exception ex)
 				{
+					watcher=null;
 					MessageBox.Show(this,ex.Message,"Start Audit Error",MessageBoxButtons.OK,MessageBoxIcon.Error);
 				}
 			}
