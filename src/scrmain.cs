@@ -602,6 +602,10 @@ namespace Adaptive.WindowsUtilities
 
 		private void OnChanged(object source, FileSystemEventArgs e)
 		{
+			// A log file inside the watched folder is not audited: each line written to it would
+			// raise another change, without end.
+			if(LogToFile && Path.GetFullPath(e.FullPath)==Path.GetFullPath(txtLogFileName.Text))
+				return;
 
 			if(DisplayOnScreen)
 				txtAudit.Text=txtAudit.Text.ToString() + "[" + DateTime.Now.ToShortDateString() + " " +DateTime.Now.ToLongTimeString()+"] CHANGED->"+ e.FullPath +"\r\n"; 

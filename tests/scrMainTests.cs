@@ -119,7 +119,8 @@ namespace Adaptive.WindowsUtilities.Tests
 		[Fact]
 		public void SaveToLogAppendsToTheFileAndNotTheScreen()
 		{
-			string file = Path.Combine(folder, "a.txt"), log = folder + ".log";
+			// The log is inside the watched folder: its own lines must not be audited.
+			string file = Path.Combine(folder, "a.txt"), log = Path.Combine(folder, "audit.log");
 			File.WriteAllText(file, "");
 			File.WriteAllText(log, "old line\r\n");
 			try
@@ -130,8 +131,10 @@ namespace Adaptive.WindowsUtilities.Tests
 				StartAudit(false);
 				File.AppendAllText(file, "x");
 				Assert.True(Pump(() => ReadShared(log).Contains("] CHANGED->" + file)));
+				Pump(() => false, 1000);
 				Click("btnStopAudit");
 				string[] lines = File.ReadAllLines(log);
+				Assert.Equal(2, lines.Length);
 				Assert.Equal("old line", lines[0]);
 				Assert.EndsWith("] CHANGED->" + file, lines[1]);
 				Assert.Equal("", Audit);
