@@ -123,26 +123,19 @@ namespace Adaptive.WindowsUtilities.Tests
 			string file = Path.Combine(folder, "a.txt"), log = Path.Combine(folder, "audit.log");
 			File.WriteAllText(file, "");
 			File.WriteAllText(log, "old line\r\n");
-			try
-			{
-				Find<CheckBox>("chkSaveToLog").Checked = true;
-				Find<TextBox>("txtLogFileName").Text = log;
-				Find<CheckBox>("chkDisplayOnScreen").Checked = false;
-				StartAudit(false);
-				File.AppendAllText(file, "x");
-				Assert.True(Pump(() => ReadShared(log).Contains("] CHANGED->" + file)));
-				Pump(() => false, 1000);
-				Click("btnStopAudit");
-				string[] lines = File.ReadAllLines(log);
-				Assert.Equal(2, lines.Length);
-				Assert.Equal("old line", lines[0]);
-				Assert.EndsWith("] CHANGED->" + file, lines[1]);
-				Assert.Equal("", Audit);
-			}
-			finally
-			{
-				File.Delete(log);
-			}
+			Find<CheckBox>("chkSaveToLog").Checked = true;
+			Find<TextBox>("txtLogFileName").Text = log;
+			Find<CheckBox>("chkDisplayOnScreen").Checked = false;
+			StartAudit(false);
+			File.AppendAllText(file, "x");
+			Assert.True(Pump(() => ReadShared(log).Contains("] CHANGED->" + file)));
+			Pump(() => false, 1000);
+			Click("btnStopAudit");
+			string[] lines = File.ReadAllLines(log);
+			Assert.Equal(2, lines.Length);
+			Assert.Equal("old line", lines[0]);
+			Assert.EndsWith("] CHANGED->" + file, lines[1]);
+			Assert.Equal("", Audit);
 		}
 
 		private static string ReadShared(string path)
