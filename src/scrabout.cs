@@ -20,7 +20,7 @@ namespace Adaptive.WindowsUtilities
 			// Required for Windows Form Designer support
 			//
 			InitializeComponent();
-			lblVersion.Text = "Version " + typeof(scrAbout).Assembly.GetName().Version.ToString();
+			lblVersion.Text = "Version " + typeof(scrAbout).Assembly.GetName().Version;
 		}
 
 		#region Windows Form Designer generated code

@@ -512,7 +512,7 @@ namespace Adaptive.WindowsUtilities
 			DialogResult dlg=folderBrowserDialog.ShowDialog();
 					
 			if(dlg==DialogResult.OK)
-				txtDirectory.Text=folderBrowserDialog.SelectedPath.ToString();	
+				txtDirectory.Text=folderBrowserDialog.SelectedPath;	
 		}
 
 		private void btnStopAudit_Click(object sender, System.EventArgs e)
@@ -576,7 +576,7 @@ namespace Adaptive.WindowsUtilities
 			// The timestamp is taken when the event is handled, not when the change happened. A
 			// line reads "[short date long time] CREATED->full path".
 			if(DisplayOnScreen)
-				txtAudit.Text=txtAudit.Text.ToString() + "[" + DateTime.Now.ToShortDateString() + " " +DateTime.Now.ToLongTimeString()+"] CREATED->"+ e.FullPath +"\r\n"; 
+				txtAudit.Text=txtAudit.Text + "[" + DateTime.Now.ToShortDateString() + " " +DateTime.Now.ToLongTimeString()+"] CREATED->"+ e.FullPath +"\r\n"; 
 			
 			// Specify what is done when a file is changed, created, or deleted.
 			if(LogToFile)
@@ -591,7 +591,7 @@ namespace Adaptive.WindowsUtilities
 		private void OnDeleted(object source, FileSystemEventArgs e)
 		{
 			if(DisplayOnScreen)
-				txtAudit.Text=txtAudit.Text.ToString() + "[" + DateTime.Now.ToShortDateString() + " " +DateTime.Now.ToLongTimeString()+"] DELETED->"+ e.FullPath +"\r\n"; 
+				txtAudit.Text=txtAudit.Text + "[" + DateTime.Now.ToShortDateString() + " " +DateTime.Now.ToLongTimeString()+"] DELETED->"+ e.FullPath +"\r\n"; 
 			// Specify what is done when a file is changed, created, or deleted.
 			if(LogToFile)
 			{
@@ -608,7 +608,7 @@ namespace Adaptive.WindowsUtilities
 				return;
 
 			if(DisplayOnScreen)
-				txtAudit.Text=txtAudit.Text.ToString() + "[" + DateTime.Now.ToShortDateString() + " " +DateTime.Now.ToLongTimeString()+"] CHANGED->"+ e.FullPath +"\r\n"; 
+				txtAudit.Text=txtAudit.Text + "[" + DateTime.Now.ToShortDateString() + " " +DateTime.Now.ToLongTimeString()+"] CHANGED->"+ e.FullPath +"\r\n"; 
 			// Specify what is done when a file is changed, created, or deleted.
 			if(LogToFile)
 			{
@@ -621,7 +621,7 @@ namespace Adaptive.WindowsUtilities
 		{
 			// A rename records both the old and the new full path on one line.
 			if(DisplayOnScreen)
-				txtAudit.Text=txtAudit.Text.ToString() + "[" + DateTime.Now.ToShortDateString() + " " +DateTime.Now.ToLongTimeString()+"] RENAMED->"+ e.OldFullPath +" TO " + e.FullPath+"\r\n"; 
+				txtAudit.Text=txtAudit.Text + "[" + DateTime.Now.ToShortDateString() + " " +DateTime.Now.ToLongTimeString()+"] RENAMED->"+ e.OldFullPath +" TO " + e.FullPath+"\r\n"; 
 			// Specify what is done when a file is changed, created, or deleted.
 			if(LogToFile)
 			{
