@@ -34,9 +34,9 @@ namespace Adaptive.WindowsUtilities
 		private System.Windows.Forms.MenuItem mnuHelpContent;
 		private System.Windows.Forms.MenuItem mnuHelpAbout;
 		private System.Windows.Forms.ContextMenu contextMenuNotify;
-		private System.Windows.Forms.MenuItem menuItem5;
-		private System.Windows.Forms.MenuItem menuItem6;
-		private System.Windows.Forms.MenuItem menuItem7;
+		private System.Windows.Forms.MenuItem mnuNotifyShow;
+		private System.Windows.Forms.MenuItem mnuNotifySeparator;
+		private System.Windows.Forms.MenuItem mnuNotifyExit;
 		private System.IO.FileSystemWatcher watcher;
 		private System.Windows.Forms.Button btnBrowseLogFile;
 		private System.Windows.Forms.TextBox txtLogFileName;
@@ -111,9 +111,9 @@ namespace Adaptive.WindowsUtilities
 			this.toolTip = new System.Windows.Forms.ToolTip(this.components);
 			this.notifyIcon = new System.Windows.Forms.NotifyIcon(this.components);
 			this.contextMenuNotify = new System.Windows.Forms.ContextMenu();
-			this.menuItem5 = new System.Windows.Forms.MenuItem();
-			this.menuItem6 = new System.Windows.Forms.MenuItem();
-			this.menuItem7 = new System.Windows.Forms.MenuItem();
+			this.mnuNotifyShow = new System.Windows.Forms.MenuItem();
+			this.mnuNotifySeparator = new System.Windows.Forms.MenuItem();
+			this.mnuNotifyExit = new System.Windows.Forms.MenuItem();
 			this.mainMenu = new System.Windows.Forms.MainMenu();
 			this.mnuFile = new System.Windows.Forms.MenuItem();
 			this.mnuFileExit = new System.Windows.Forms.MenuItem();
@@ -318,27 +318,27 @@ namespace Adaptive.WindowsUtilities
 			// contextMenuNotify
 			// 
 			this.contextMenuNotify.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
-																							  this.menuItem5,
-																							  this.menuItem6,
-																							  this.menuItem7});
+																							  this.mnuNotifyShow,
+																							  this.mnuNotifySeparator,
+																							  this.mnuNotifyExit});
 			// 
-			// menuItem5
+			// mnuNotifyShow
 			// 
-			this.menuItem5.DefaultItem = true;
-			this.menuItem5.Index = 0;
-			this.menuItem5.Text = "Show";
-			this.menuItem5.Click += new System.EventHandler(this.menuItem5_Click);
+			this.mnuNotifyShow.DefaultItem = true;
+			this.mnuNotifyShow.Index = 0;
+			this.mnuNotifyShow.Text = "Show";
+			this.mnuNotifyShow.Click += new System.EventHandler(this.mnuNotifyShow_Click);
 			// 
-			// menuItem6
+			// mnuNotifySeparator
 			// 
-			this.menuItem6.Index = 1;
-			this.menuItem6.Text = "-";
+			this.mnuNotifySeparator.Index = 1;
+			this.mnuNotifySeparator.Text = "-";
 			// 
-			// menuItem7
+			// mnuNotifyExit
 			// 
-			this.menuItem7.Index = 2;
-			this.menuItem7.Text = "Exit";
-			this.menuItem7.Click += new System.EventHandler(this.menuItem7_Click);
+			this.mnuNotifyExit.Index = 2;
+			this.mnuNotifyExit.Text = "Exit";
+			this.mnuNotifyExit.Click += new System.EventHandler(this.mnuNotifyExit_Click);
 			// 
 			// mainMenu
 			// 
@@ -774,7 +774,7 @@ namespace Adaptive.WindowsUtilities
 			this.Hide();
 		}
 
-		private void menuItem5_Click(object sender, System.EventArgs e)
+		private void mnuNotifyShow_Click(object sender, System.EventArgs e)
 		{
 			this.Show();
 			// Restoring the window state is needed because the form was hidden while minimized.
@@ -792,7 +792,7 @@ namespace Adaptive.WindowsUtilities
 		
 		}
 
-		private void menuItem7_Click(object sender, System.EventArgs e)
+		private void mnuNotifyExit_Click(object sender, System.EventArgs e)
 		{
 			this.Close();
 		}
